@@ -70,7 +70,7 @@ int IOObjectConformsTo (char *entry, char *name)
 int IORegistryEntryGetParentEntry (char *entry, char *plane, char **parent)
 {
 	int n = atoi (strchr (entry + 1, '\t') + 1);
-	if (n < 1 || n > count)
+	if (n < 1)
 		return 1;
 	*parent = lines[n - 1];
 	return 0;
